@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class IOSTest : MonoBehaviour {
+
+	void Update() {
+		Vector3 newEuler = Vector3.zero;
+		newEuler.x = -Input.acceleration.y;
+		newEuler.z = Input.acceleration.x;
+		
+		transform.Rotate(new Vector3(newEuler.x, newEuler.y, newEuler.z) * 2);
+	}
+}
