@@ -4,7 +4,7 @@ public class ColliderMessage : MonoBehaviour {
 	
 	public GameObject Target;
 	public string Message;
-	public string Value;
+	public int Value;
 	public int LayerFilter;
 	
 	public bool DisableAfter; //for one time only

@@ -490,11 +490,13 @@ public class MelonRacer : Damageable, IComparable
 	}
 
 	/// <summary>
-	/// Changes the rolling sound depending on what surface the car hits. Not implemented.
+	/// Changes the rolling sound depending on what surface the car hits; Update plays the new clip
+	/// while rolling.
 	/// </summary>
-	/// <param name="soundIndex">Index.</param>
+	/// <param name="soundIndex">Index into RollingSounds.</param>
 	public void ChangeRollingSound(int soundIndex)
 	{
+		rollingAudio.clip = RollingSounds[soundIndex];
 	}
 
 	public void ApplyGooping(GlueAreaEffect area)

@@ -49,7 +49,7 @@ public class TNTProjectile : Poolable {
 
 		// Raycasts from 3 units above to put the explosion effect on the track surface.
 		Physics.Raycast(transform.position + Vector3.up * 3, Vector3.down, out hit, float.PositiveInfinity, 1 << Layers.TRACK);
-		PrefabPool.Instance.Spawn(PoolType.Effect_ExplosionBig, hit.point);
+		PrefabPool.Instance.Spawn(PoolType.Effect_ExplosionBig, hit.point, Quaternion.identity);
 
 
 		Collider[] hitColliders = Physics.OverlapSphere(transform.position, ExplosionRadius, 1 << Layers.RACER);

@@ -1,0 +1,6 @@
+public enum BotDifficulty
+{
+	Easy,
+	Medium,
+	Hard
+}
