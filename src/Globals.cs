@@ -52,6 +52,12 @@ public static class Globals {
 		Finished
 	}
 	
+	public enum Layer {
+		Ground = 8,
+		Obstacle = 10,
+		Melon = 12
+	}
+	
 	[System.Serializable]
 	public enum Melon {
 		Oscar = 1,

@@ -59,7 +59,7 @@ public class Player : WaypointFollower
 	{
 		base.Update();
 
-		if (myMelon.CanControl && Globals.State != Globals.RaceState.Uninitialized)
+		if (myMelon.CanControl && Globals.State != Globals.RaceState.Init)
 		{
 			HandleMovement();
 		}

@@ -10,6 +10,10 @@ public class PowerupHolder : MonoBehaviour {
 
 	float RespawnDelay = 1.0f;
 
+	void Start() {
+		GeneratePowerup();
+	}
+
 	public void GeneratePowerup() {
 		PoolType newPowerupType = Level.Current.GetNextPowerupType();
 		GameObject powerupObject = PrefabPool.Instance.Spawn(newPowerupType);

@@ -70,6 +70,7 @@ namespace UnityEngine {
 			Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return parentValue == null ? local : parentValue.TransformPoint(local);
 		}
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			Vector3 local = parentValue == null ? p : parentValue.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition);
