@@ -42,7 +42,7 @@ public class BestTimeWindow : MonoBehaviour
 			if(UseLapFormat)
 			{
 				// Lap format shows total seconds with no minutes part; 75,420 ms reads "75.42".
-				TimeLabel.text = string.Format("{0:#00}.{1:00}", timeSpan.TotalSeconds , timeSpan.Milliseconds / 10);
+				TimeLabel.text = string.Format("{0:#00}.{1:00}", (int)timeSpan.TotalSeconds , timeSpan.Milliseconds / 10);
 			}
 			else
 			{
