@@ -50,6 +50,7 @@ namespace UnityEngine {
 
 		internal static void Wake(List<Component> components) {
 			foreach (Collider c in components.OfType<Collider>()) Physics.Added(c);
+			foreach (ParticleSystem p in components.OfType<ParticleSystem>()) if (p.playOnAwake && p.gameObject.activeInHierarchy) p.Play();
 			List<Behaviour> behaviours = components.OfType<Behaviour>().Where(b => !b.awoken).ToList();
 			foreach (Behaviour b in behaviours) {
 				if (b.destroyed || !b.gameObject.activeInHierarchy) continue;

@@ -106,11 +106,7 @@ namespace UnityEngine {
 		public void Stop() { playedAt = -1f; }
 		public void Clear() { }
 		public void Emit(int count) { Emitted += count; playedAt = Time.time; }
-		/// <summary>Alive while playing: playOnAwake systems count from their first frame.</summary>
-		public bool IsAlive(bool withChildren) {
-			if (playedAt < 0f && playOnAwake) playedAt = Time.time;
-			return isPlaying;
-		}
+		public bool IsAlive(bool withChildren) { return isPlaying; }
 	}
 
 	public class AnimationClip : Object { public float length = 1f; public WrapMode wrapMode; }
