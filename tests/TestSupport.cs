@@ -56,6 +56,20 @@ public abstract class GameTest : IDisposable {
 	}
 
 	/// <summary>
+	/// Loads one of the example's scenes as the program does; a race scene comes after the menu,
+	/// whose Game brings the prefab pool.
+	/// </summary>
+	protected static void Load(string scene) {
+		Application.SceneNames = new[] { "Menu", "Training", "Farm", "City", "Castle" };
+		EngineHost.SceneBuilder = Scenes.Build;
+		if (scene != "Menu" && PrefabPool.Instance == null) {
+			EngineHost.LoadScene("Menu");
+			EngineHost.Advance(0.1f);
+		}
+		EngineHost.LoadScene(scene);
+	}
+
+	/// <summary>
 	/// What the game reported to the sign-in service: the steps of each achievement's progress.
 	/// </summary>
 	protected static Dictionary<string, int> AchievementSteps() {
