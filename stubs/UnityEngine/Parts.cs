@@ -142,7 +142,7 @@ namespace UnityEngine {
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main {
-			get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera"); }
+			get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
 		}
 	}
 	public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
