@@ -24,6 +24,8 @@ public abstract class GameTest : IDisposable {
 		PauseManager.Instance.Reset();
 		PrefabPool.Instance = null;
 		Level.Current = null;
+		// The sound player Level keeps is let go when a scene unloads; a fresh engine unloads none.
+		typeof(Level).GetField("myAudioListener", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		Level.NumOfWaypoints = 0;
 		Globals.State = Globals.RaceState.Init;
 		Globals.CurrentLevel = Globals.Level.Farm;

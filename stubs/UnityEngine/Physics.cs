@@ -123,6 +123,10 @@ namespace UnityEngine {
 		public Vector3 velocity { get { return lastVelocity; } }
 		public CollisionFlags collisionFlags { get { return flags; } }
 
+		/// <summary>
+		/// Moves and pushes out of solid colliders. As in the engine's collide-and-slide, whose next
+		/// step meets again what the first pushed against, each collider touched is reported twice.
+		/// </summary>
 		public CollisionFlags Move(Vector3 motion) {
 			Vector3 start = transform.position;
 			transform.position = start + motion;
@@ -138,7 +142,8 @@ namespace UnityEngine {
 				hits.Add(new ControllerColliderHit { controller = this, collider = other, point = point, normal = normal, moveDirection = motion.normalized, moveLength = motion.magnitude });
 			}
 			lastVelocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
-			foreach (ControllerColliderHit hit in hits) gameObject.Deliver("OnControllerColliderHit", hit);
+			for (int pass = 0; pass < 2; pass++)
+				foreach (ControllerColliderHit hit in hits) if (hit.collider.Live) gameObject.Deliver("OnControllerColliderHit", hit);
 			return flags;
 		}
 	}
