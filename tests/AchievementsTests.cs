@@ -83,12 +83,8 @@ public class AchievementsTests : GameTest {
 		Assert.Single(Achievements.EarnedAchievements);
 
 		// Earning saved at once: a restart of the program reads it back.
-		string restarted = TempPrefsPath();
-		File.Copy(PrefsPath, restarted);
-		PlayerPrefs.FilePath = restarted;
-		Achievements.EarnedAchievements = new List<Achievement>();
+		StartAgain();
 		PlayerData.LoadAllData();
-		File.Delete(restarted);
 		Assert.True(Achievements.HasEarned(Achievement.NoCrashRace1));
 		Assert.NotSame(Achievement.NoCrashRace1, Achievements.EarnedAchievements[0]);
 	}

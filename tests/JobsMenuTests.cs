@@ -102,21 +102,9 @@ public class JobsMenuTests : JobsTest {
 		EngineHost.Quit();
 
 		// A new run of the program reads the file the last one saved.
-		EngineHost.Reset();
-		PrefabPool.Instance = null;
-		Globals.CurrentLevel = Globals.Level.Farm;
-		Globals.PlayerMelon = Globals.Melon.Oscar;
-		Globals.MusicVolume = 0.2f;
-		Globals.SoundVolume = 1f;
-		Globals.SilverSeeds = 25;
-		Statistics.TotalStats = new Dictionary<StatType, StatValue>();
-		Achievements.EarnedAchievements = new List<Achievement>();
-		string restarted = TempPrefsPath();
-		File.Copy(PrefsPath, restarted);
-		PlayerPrefs.FilePath = restarted;
+		StartAgain();
 		Load("Menu");
 		EngineHost.Advance(0.2f);
-		File.Delete(restarted);
 
 		Assert.Equal(Globals.Level.Castle, Globals.CurrentLevel);
 		Assert.Equal(Globals.Melon.Gary, Globals.PlayerMelon);

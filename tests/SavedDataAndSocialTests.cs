@@ -22,18 +22,8 @@ public class SavedDataAndSocialTests : GameTest {
 		Achievements.EarnedAchievements.Add(Achievement.UnlockCity);
 		PlayerData.SaveAllData();
 
-		Globals.CurrentLevel = Globals.Level.Farm;
-		Globals.PlayerMelon = Globals.Melon.Oscar;
-		Globals.MusicVolume = 0.2f;
-		Globals.SoundVolume = 1f;
-		Globals.SilverSeeds = 25;
-		Statistics.TotalStats = new Dictionary<StatType, StatValue>();
-		Achievements.EarnedAchievements = new List<Achievement>();
-		string restarted = TempPrefsPath();
-		File.Copy(PrefsPath, restarted);
-		PlayerPrefs.FilePath = restarted;
+		StartAgain();
 		PlayerData.LoadAllData();
-		File.Delete(restarted);
 
 		Assert.Equal(Globals.Level.Castle, Globals.CurrentLevel);
 		Assert.Equal(Globals.Melon.Spike, Globals.PlayerMelon);

@@ -14,6 +14,21 @@ public abstract class GameTest : IDisposable {
 	protected GameTest() {
 		EngineHost.Reset();
 		PlayerPrefs.FilePath = PrefsPath;
+		ResetGame();
+	}
+
+	/// <summary>
+	/// A new run of the program: a fresh engine, the game's statics at their start values, and the
+	/// PlayerPrefs file the last run saved read anew.
+	/// </summary>
+	protected void StartAgain() {
+		EngineHost.Reset();
+		ResetGame();
+		File.Copy(PrefsPath, PrefsPath + ".again", true);
+		PlayerPrefs.FilePath = PrefsPath + ".again";
+	}
+
+	static void ResetGame() {
 		// Handlers left by earlier tests' scripts would run on objects that are gone.
 		ClearEvent(typeof(Achievements), "NewAchievementEarned");
 		ClearEvent(typeof(Statistics), "StatisticAdded");
@@ -37,13 +52,14 @@ public abstract class GameTest : IDisposable {
 
 	public void Dispose() {
 		File.Delete(PrefsPath);
+		File.Delete(PrefsPath + ".again");
 	}
 
 	static void ClearEvent(Type type, string name) {
 		type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 
-	protected static string TempPrefsPath() {
+	static string TempPrefsPath() {
 		return Path.Combine(Path.GetTempPath(), "melon-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 	}
 
