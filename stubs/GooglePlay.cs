@@ -100,10 +100,19 @@ public class GooglePlayConnection : GooglePlayEvents
 		}
 	}
 
+	bool connecting;
+
+	// Sign-in completes on the next frame, as a real service's answer comes later.
 	public void connect()
 	{
-		if (connectionState == GPConnectionState.STATE_CONNECTED)
+		connecting = connectionState != GPConnectionState.STATE_CONNECTED;
+	}
+
+	void Update()
+	{
+		if (!connecting)
 			return;
+		connecting = false;
 		connectionState = GPConnectionState.STATE_CONNECTED;
 		Debug.Log("GooglePlayConnection: player connected");
 		dispatch("player_connected");

@@ -92,6 +92,7 @@ public class AchievementsTests : GameTest {
 	[Fact]
 	public void ProgressStepsOnePerCheckBelowTheTarget() {
 		GooglePlayConnection.instance.connect();
+		EngineHost.Frame(0.02f);
 		Statistics.SubmitRace(StatType.ChickensExploded);
 		Statistics.SubmitRace(StatType.ChickensExploded);
 		Statistics.SubmitRace(StatType.PlayerCrashed);

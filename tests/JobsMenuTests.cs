@@ -157,11 +157,6 @@ public class JobsMenuTests : JobsTest {
 
 		Load("Menu");
 		EngineHost.Advance(0.2f);
-		// The ranks loaded as the game connected; the windows show them when the main screen is back.
-		Send("MenuGUI", "SettingsButtonPressed");
-		EngineHost.Advance(0.6f);
-		Send("MenuGUI", "BackToMenuButtonPressed");
-		EngineHost.Advance(0.2f);
 
 		Assert.Equal("1:15.42", Label("MenuGUI/MainScreen/BestTimeFarm/Time"));
 		Assert.Equal("09.65", Label("MenuGUI/MainScreen/BestLapFarm/Time"));

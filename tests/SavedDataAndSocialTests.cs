@@ -57,6 +57,7 @@ public class SavedDataAndSocialTests : GameTest {
 
 		// The times were dropped, not kept for later.
 		GooglePlayConnection.instance.connect();
+		EngineHost.Frame(0.02f);
 		SocialManager.UpdateGlobalRanks();
 		Assert.Equal(-1, SocialManager.GetGlobalRank(StatType.BestTimeFarm));
 		Assert.Empty(AchievementSteps());
