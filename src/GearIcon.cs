@@ -13,6 +13,9 @@ public class GearIcon : MonoBehaviour {
 		player.GearEquipped += HandleGearEquipped;
 		player.GearExpired += HandleGearExpired;
 		Icon.gameObject.SetActive(false);
+		if (player.GearSlots[Type] != null) {
+			HandleGearEquipped(player.GearSlots[Type]);
+		}
 	}
 
 	void HandleGearEquipped(Gear gear) {

@@ -79,14 +79,17 @@ public class MelonRacer : Damageable, IComparable
 		}
 		else
 		{
-			if (melon2.NextWaypoint.Number > NextWaypoint.Number)
+			// The finish line, waypoint 0, is the last one each lap.
+			int next = NextWaypoint.Number == 0 ? Level.NumOfWaypoints : NextWaypoint.Number;
+			int next2 = melon2.NextWaypoint.Number == 0 ? Level.NumOfWaypoints : melon2.NextWaypoint.Number;
+			if (next2 > next)
 			{
 				return 1;
 			}
 			//use NextWaypoint and not LastWaypoint because otherwise we would be unable
 			//to catch a melon that crashed at the end of a lap, as a crash would set its LastWaypoint
 			//back to the beginning of that lap
-			else if (melon2.NextWaypoint.Number < NextWaypoint.Number)
+			else if (next2 < next)
 			{
 				return -1;
 			}

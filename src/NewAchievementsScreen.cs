@@ -81,6 +81,7 @@ public class NewAchievementsScreen : MonoBehaviour
         {
             ShowNextAchievement();
             okayTime = Time.realtimeSinceStartup + okayDelay;
+            okayToConfirm = false;
         }
     }
 

@@ -80,7 +80,7 @@ public class PickupsManager : MonoBehaviour {
 		Waypoint nextTwoWayPoint = w.WaypointReached.NextWaypoint.NextWaypoint.NextWaypoint.NextWaypoint;
 		// A spoon is forced once the counter goes negative, or rolls GoldenSpoonChance percent
 		// once below half the minimum; with 30 that means below 15 or after 31 seeds.
-		if (goldenSpoonCount < 0 || (Random.Range(0,100) < GoldenSpoonChance && goldenSpoonCount < GoldenSpoonMinFreq / 2)) {
+		if (spawnGoldenSpoons && (goldenSpoonCount < 0 || (Random.Range(0,100) < GoldenSpoonChance && goldenSpoonCount < GoldenSpoonMinFreq / 2))) {
 			goldenSpoonCount = GoldenSpoonMinFreq;
 			int nextPos = Random.Range(0, nextTwoWayPoint.LeftDistanceCheckers.Length);
 

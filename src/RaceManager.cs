@@ -119,6 +119,8 @@ public class RaceManager : MonoBehaviour {
 	}
 
 	void StartRace() {
+		// What was submitted after the last finish or before a restart goes to the totals.
+		Statistics.Consolidate();
 		Globals.State = Globals.RaceState.Started;
 		RaceStartTime = Time.time;
 		playerBestLapTime = int.MaxValue;
@@ -218,25 +220,26 @@ public class RaceManager : MonoBehaviour {
 	/// Sent up by the new achievements screen when it has shown them all.
 	/// </summary>
 	void HideNewAchievementsScreen() {
+		PutAwayPowerups();
 		Application.LoadLevel("Menu");
 	}
 
 	/// <summary>
 	/// Puts every racer back at the start with nothing held, refills the item boxes and starts
-	/// again after the start delay, without the intro.
+	/// again after the start delay, without the intro (a playing intro is skipped).
 	/// </summary>
 	public void Restart() {
+		SkipButtonPressed();
 		CancelInvoke("StartRace");
 		Globals.State = Globals.RaceState.Init;
 		Player.HasControl = false;
 		Raise(RaceRestarting);
 
-		Player.ExpireAllGear();
+		PutAwayPowerups();
 		FinishedRaceTimes.Clear();
 		foreach (MelonRacer racer in Racers) {
-			if (racer.CurrentPowerup != null) {
-				racer.CurrentPowerup.Expire();
-			}
+			racer.Forward = 0;
+			racer.Turn = 0;
 			racer.CancelInvoke("Respawn");
 			racer.FinishedPlace = -1;
 			racer.InitFirstWaypoint(firstWaypoint);
@@ -246,7 +249,6 @@ public class RaceManager : MonoBehaviour {
 			racer.transform.rotation = startRotations[racer];
 		}
 
-		PrefabPool.Instance.RecycleAll();
 		foreach (PowerupHolder holder in FindObjectsOfType<PowerupHolder>()) {
 			holder.CancelInvoke("GeneratePowerup");
 			holder.GeneratePowerup();
@@ -254,6 +256,20 @@ public class RaceManager : MonoBehaviour {
 
 		PlacementScreen.gameObject.SetActive(false);
 		Invoke("StartRace", startDelay);
+	}
+
+	/// <summary>
+	/// Expires the gear and the racers' powerups and recycles the pool, which outlives the race
+	/// scene, so nothing it hands out later is left under this scene's objects.
+	/// </summary>
+	void PutAwayPowerups() {
+		Player.ExpireAllGear();
+		foreach (MelonRacer racer in Racers) {
+			if (racer.CurrentPowerup != null) {
+				racer.CurrentPowerup.Expire();
+			}
+		}
+		PrefabPool.Instance.RecycleAll();
 	}
 
 	private void Raise(EventHandler handle) {

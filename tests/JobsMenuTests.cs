@@ -249,6 +249,11 @@ public class JobsMenuTests : JobsTest {
 		EngineHost.Advance(0.3f);
 		Send("NewAchievementsScreen", "ConfirmButtonPressed");
 		Assert.Equal("Do Melons Swim?", screen.AchievementName.text);
+		// Each badge holds confirm back again.
+		EngineHost.Advance(0.1f);
+		Send("NewAchievementsScreen", "ConfirmButtonPressed");
+		EngineHost.Advance(0.05f);
+		Assert.Equal("Farm", Application.loadedLevelName);
 
 		EngineHost.Advance(0.6f);
 		Send("NewAchievementsScreen", "ConfirmButtonPressed");

@@ -35,7 +35,7 @@ public class JobsRaceTests : GameTest {
 		Assert.Equal(Globals.Melon.Melonie, player.Melon);
 		Assert.NotNull(player.GetComponent<Player>());
 		Assert.Equal(3, race.Racers.Count(r => r != player && r.GetComponent<WaypointFollower>() != null));
-		Vector3 start = player.transform.position;
+		Dictionary<MelonRacer, Vector3> spots = race.Racers.ToDictionary(r => r, r => r.transform.position);
 
 		Send("SkipButtonPressed");
 		EngineHost.Advance(1.6f);
@@ -67,14 +67,39 @@ public class JobsRaceTests : GameTest {
 		while (race.FinishedRaceTimes.Count < 4 && Time.time < 80f) EngineHost.Advance(0.5f);
 		Assert.Equal(new[] { 0, 1, 2, 3 }, race.FinishedRaceTimes.OrderBy(p => p.Value).Select(p => p.Key.FinishedPlace));
 
+		// A crash after the finish goes to the totals, not to the next race's book.
+		Statistics.SubmitRace(StatType.PlayerCrashed);
 		Send("Restart");
 		Assert.Equal(Globals.RaceState.Init, Globals.State);
 		Assert.Empty(race.FinishedRaceTimes);
-		Assert.InRange(Vector3.Distance(start, player.transform.position), 0f, 0.1f);
 		Assert.False(player.HasFinished || race.PlacementScreen.gameObject.activeSelf);
-		EngineHost.Advance(1.6f);
+		EngineHost.Advance(1.4f);
+		Assert.All(race.Racers, r => Assert.InRange(Vector3.Distance(spots[r], r.transform.position), 0f, 0.1f));
+		EngineHost.Advance(0.2f);
 		Assert.Equal(Globals.RaceState.Started, Globals.State);
 		Assert.Equal(1, player.CurrentLap);
+		Assert.Equal(new[] { 0, 1 }, new[] { Statistics.GetRace(StatType.PlayerCrashed), Statistics.GetTotal(StatType.PlayerCrashed) });
+		while (Globals.State == Globals.RaceState.Started && Time.time < 150f) EngineHost.Advance(0.5f);
+		Assert.Equal(Globals.RaceState.Finished, Globals.State);
+		Assert.Equal(2, Statistics.GetTotal(StatType.NoCrashRace));
+
+		// Back to the menu through the new achievements, and a second race in the same run.
+		Send("ContinueButtonPressed");
+		while (Application.loadedLevelName != "Menu" && Time.time < 200f) {
+			EngineHost.Advance(0.6f);
+			if (Application.loadedLevelName != "Menu") race.NewAchievementsScreen.ConfirmButtonPressed();
+		}
+		// A restart while the intro plays starts the race once.
+		race = Race("Farm", false);
+		Send("Restart");
+		EngineHost.Advance(1.6f);
+		float startTime = race.RaceStartTime;
+		EngineHost.Advance(8f);
+		Assert.Equal(startTime, race.RaceStartTime);
+		Send("Restart");
+		EngineHost.Advance(1.6f);
+		Assert.Equal(Globals.RaceState.Started, Globals.State);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<PowerupHolder>(), h => Assert.True(h.CurrentPowerup.activeInHierarchy));
 	}
 
 	[Fact]
@@ -383,11 +408,13 @@ public class JobsRaceTests : GameTest {
 
 	[Fact]
 	public void GearWorksInItsSlotWhileItsEnergyLastsAndItsIconFollows() {
-		RaceManager race = Race("Farm");
+		// Equipped before the intro ends: the icons show once the race is ready.
+		RaceManager race = Race("Farm", false);
 		MelonRacer player = race.PlayerRacer;
 		Chicken[] chickens = UnityEngine.Object.FindObjectsOfType<Chicken>();
 		Gear rocket = Equip("Rocket"), helmet = Equip("Helmet"), stopwatch = Equip("Stopwatch");
-		EngineHost.Advance(0.02f);
+		Send("SkipButtonPressed");
+		EngineHost.Advance(3.1f); // the start waits 1.5 s of slowed time
 		GearType[] slots = { GearType.Offensive, GearType.Defensive, GearType.Special };
 		Assert.Equal(new[] { rocket, helmet, stopwatch }, slots.Select(slot => race.Player.GearSlots[slot]));
 		Assert.Equal(new[] { "gear_rocket", "gear_helmet", "gear_stopwatch" }, Icons().Select(icon => icon.spriteName));

@@ -37,6 +37,13 @@ public class JobsSceneTests : JobsTest {
 		EngineHost.Advance(2f);
 		Assert.False(Shown("RaceGUI/HUD/PowerupIcon"));
 		Assert.Equal(0f, GameObject.Find("RaceGUI/HUD/EnergyCircle").GetComponent<UISprite>().fillAmount);
+		// Ahead of all on the stretch before the finish line, the player is first.
+		Waypoint line = GameObject.Find("Waypoints/Waypoint0").GetComponent<Waypoint>();
+		player.NextWaypoint = line;
+		player.LastWaypoint = line.LastWaypoint;
+		Drive(player, Vector3.Lerp(At("Waypoints/Waypoint11"), At("Waypoints/Waypoint0"), 0.5f));
+		EngineHost.Advance(0.2f); // the HUD reads the positions five times a second
+		Assert.Equal("pos_1st", SpriteOf("RaceGUI/HUD/Position"));
 
 		// Training shows no position, time, lap, seeds or shop.
 		Load("Training");
