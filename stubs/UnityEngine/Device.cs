@@ -8,21 +8,23 @@ using System.Linq;
 
 namespace UnityEngine {
 	public static class Time {
-		public static float time, deltaTime, realtimeSinceStartup, unscaledDeltaTime, timeSinceLevelLoad;
+		public static float time, realtimeSinceStartup, unscaledDeltaTime, timeSinceLevelLoad;
 		public static float timeScale = 1f;
 		public static int frameCount;
-		internal static float fixedStep = 0.02f, fixedAccumulator;
+		internal static float fixedStep = 0.02f, fixedAccumulator, frameDeltaTime;
 		internal static bool inFixed;
+		/// <summary>The frame's scaled time; inside FixedUpdate (and the physics step) fixedDeltaTime, as in the engine.</summary>
+		public static float deltaTime { get { return inFixed ? fixedStep : frameDeltaTime; } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedTime { get { return time; } }
 
-		internal static void Reset() { time = deltaTime = realtimeSinceStartup = unscaledDeltaTime = fixedAccumulator = 0f; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { time = frameDeltaTime = realtimeSinceStartup = unscaledDeltaTime = fixedAccumulator = 0f; timeScale = 1f; frameCount = 0; }
 		internal static void BeginFrame(float dt) {
 			unscaledDeltaTime = dt;
 			realtimeSinceStartup += dt;
-			deltaTime = dt * timeScale;
-			time += deltaTime;
+			frameDeltaTime = dt * timeScale;
+			time += frameDeltaTime;
 			frameCount++;
 		}
 	}
