@@ -28,6 +28,7 @@
 //   quit                                quit the game (it saves) and exit; the end of input does the same
 // An <object> is a name or path as GameObject.Find takes it (active objects only).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -73,7 +74,7 @@ public static class Program {
 				break;
 			case "gallery": Find(word[1]).GetComponent<UniflowGallery>().SelectThumbnail(int.Parse(word[2])); break;
 			case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), word[1]), word[2] == "down"); break;
-			case "touch": Find(word[1]).SendMessage("OnPress", word[2] == "down", SendMessageOptions.DontRequireReceiver); break;
+			case "touch": Touch(word[1], word[2] == "down"); break;
 			case "tilt": Input.acceleration = new Vector3(float.Parse(word[1]), float.Parse(word[2]), float.Parse(word[3])); break;
 			case "click": GUI.Clicks.Add(rest); break;
 			case "select": GUI.Selections.Add(rest); break;
@@ -96,6 +97,22 @@ public static class Program {
 		GameObject found = GameObject.Find(path);
 		if (found == null) Console.WriteLine("no active object " + path);
 		return found;
+	}
+
+	static HashSet<GameObject> pressed = new HashSet<GameObject>();
+
+	/// <summary>
+	/// As NGUI's touch: a press reaches only an active button whose collider is enabled (a button
+	/// built without a collider is taken as reachable); the release goes to the button pressed.
+	/// </summary>
+	static void Touch(string path, bool down) {
+		GameObject button = GameObject.Find(path);
+		if (button == null || (down && button.collider != null && !button.collider.enabled)) Console.WriteLine(path + " can't be touched now");
+		else if (!down && !pressed.Remove(button)) Console.WriteLine(path + " is not pressed");
+		else {
+			if (down) pressed.Add(button);
+			button.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	static object Argument(string text) {
