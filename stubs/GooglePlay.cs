@@ -1,9 +1,12 @@
 // Stands in for the Google Play games plugin (sign-in, achievements, leaderboards): a plain local
 // service that keeps the scores and achievements it is sent and answers from them. Events reach
 // the listeners registered under their name at once. Every board the game keeps holds times, so
-// a lower score ranks higher.
+// a lower score ranks higher. The boards' scores are kept in a file beside the PlayerPrefs file
+// (its path with ".leaderboards" added), as the real service keeps them from one run to the next.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
@@ -21,7 +24,7 @@ public class GPScore
 
 public class GPLeaderBoard
 {
-	List<GPScore> scores = new List<GPScore>();
+	internal List<GPScore> scores = new List<GPScore>();
 
 	public GPScore GetCurrentPlayerScore(GPBoardTimeSpan timeSpan, GPCollectionType collection)
 	{
@@ -129,10 +132,24 @@ public class GooglePlayManager : GooglePlayEvents
 	HashSet<string> loadedBoards = new HashSet<string>();
 	HashSet<string> unlockedAchievements = new HashSet<string>();
 	Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
+	string boardsPath;
 
 	public static GooglePlayManager instance
 	{
 		get { return Service<GooglePlayManager>(); }
+	}
+
+	// One line a score: board, player and score, tab-separated.
+	void Awake()
+	{
+		boardsPath = PlayerPrefs.FilePath + ".leaderboards";
+		if (!File.Exists(boardsPath))
+			return;
+		foreach (string line in File.ReadAllLines(boardsPath))
+		{
+			string[] field = line.Split('\t');
+			Board(field[0]).Submit(field[1], long.Parse(field[2]));
+		}
 	}
 
 	GPLeaderBoard Board(string leaderboardId)
@@ -155,6 +172,7 @@ public class GooglePlayManager : GooglePlayEvents
 	public void submitScoreOfPlayer(string leaderboardId, string playerId, long score)
 	{
 		Board(leaderboardId).Submit(playerId, score);
+		File.WriteAllLines(boardsPath, boards.SelectMany(board => board.Value.scores.Select(entry => board.Key + "\t" + entry.playerId + "\t" + entry.score)));
 	}
 
 	public void reportAchievementById(string achievementId)

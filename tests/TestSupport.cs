@@ -19,12 +19,13 @@ public abstract class GameTest : IDisposable {
 
 	/// <summary>
 	/// A new run of the program: a fresh engine, the game's statics at their start values, and the
-	/// PlayerPrefs file the last run saved read anew.
+	/// PlayerPrefs file the last run saved read anew, with the leaderboards the service kept.
 	/// </summary>
 	protected void StartAgain() {
 		EngineHost.Reset();
 		ResetGame();
 		File.Copy(PrefsPath, PrefsPath + ".again", true);
+		if (File.Exists(PrefsPath + ".leaderboards")) File.Copy(PrefsPath + ".leaderboards", PrefsPath + ".again.leaderboards", true);
 		PlayerPrefs.FilePath = PrefsPath + ".again";
 	}
 
@@ -53,6 +54,8 @@ public abstract class GameTest : IDisposable {
 	public void Dispose() {
 		File.Delete(PrefsPath);
 		File.Delete(PrefsPath + ".again");
+		File.Delete(PrefsPath + ".leaderboards");
+		File.Delete(PrefsPath + ".again.leaderboards");
 	}
 
 	static void ClearEvent(Type type, string name) {
