@@ -9,6 +9,8 @@ using UnityEngine;
 public static partial class Scenes {
 	const int WaypointCount = 12;
 	const float RadiusX = 60f, RadiusZ = 40f, HalfWidth = 8f;
+	/// <summary>The main camera's layer: the gates only the player's side should meet filter on it.</summary>
+	const int CameraLayer = 9;
 
 	static float Angle(float index) {
 		return -index / WaypointCount * 2f * (float)System.Math.PI;
@@ -37,12 +39,13 @@ public static partial class Scenes {
 		return go;
 	}
 
+	/// <summary>A gate the camera, following the player, meets (tall enough for the camera's height).</summary>
 	static void Message(string name, float index, GameObject target, string message, int value, bool once) {
-		ColliderMessage sender = Gate(name, index).AddComponent<ColliderMessage>();
+		ColliderMessage sender = Gate(name, index, 30f).AddComponent<ColliderMessage>();
 		sender.Target = target;
 		sender.Message = message;
 		sender.Value = value;
-		sender.LayerFilter = Layers.RACER;
+		sender.LayerFilter = CameraLayer;
 		sender.DisableAfter = once;
 	}
 
@@ -74,14 +77,15 @@ public static partial class Scenes {
 		}
 		GameObject boxes = Obj("ItemBoxes");
 		foreach (float index in new[] { 3f, 8f })
-			foreach (float right in new[] { -4f, 0f, 4f }) {
+			foreach (float right in new[] { -4f, 0f, 4f, 8f }) {
 				GameObject box = OnTrack("ItemBox", index, right, 1f, Layers.ITEMBOX, boxes);
 				box.AddComponent<AudioSource>().clip = Clip("itembox");
 				box.AddComponent<PowerupHolder>();
 			}
-		Obj("PickupsManager").AddComponent<PickupsManager>();
+		// Short laps: a spoon comes after at most seven seeds, within a race.
+		Obj("PickupsManager").AddComponent<PickupsManager>().GoldenSpoonMinFreq = 6;
 
-		GameObject camera = Obj("Main Camera", null, Track(3f, 0f, 15f));
+		GameObject camera = Obj("Main Camera", null, Track(3f, 0f, 15f), CameraLayer);
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		Sphere(camera, 0.5f, true);
@@ -215,13 +219,16 @@ public static partial class Scenes {
 		tutorial.TiltRightInstructionIcon = hint("TiltRightInstructionIcon");
 		tutorial.SilverSeedInstruction = hint("SilverSeedInstruction");
 		tutorial.PowerupsGallery = hint("PowerupsGallery").AddComponent<UniflowGallery>();
-		tutorial.PowerupTextures = Enumerable.Range(0, 8).Select(i => new Texture2D(1, 1) { name = "Textures/Powerups/" + (PoolType)i }).ToList();
+		// In the order of the tutorial's texts.
+		PoolType[] pictures = { PoolType.Powerup_Boost, PoolType.Powerup_TNT, PoolType.Powerup_Shield, PoolType.Powerup_GlueBomb,
+			PoolType.Powerup_CarrotMissile, PoolType.Powerup_GatlingSeedGun, PoolType.Powerup_SuperMelon, PoolType.Powerup_MagicWand };
+		tutorial.PowerupTextures = pictures.Select(type => new Texture2D(1, 1) { name = "Textures/Powerups/" + type }).ToList();
 		tutorial.PowerupSwitchSound = Clip("switch");
 		tutorial.Sound = Clip("tutorial_step");
 		for (int step = 1; step <= 6; step++) Message("TutorialStep" + step, step + 0.5f, screen, "TutorialStep", step, true);
 	}
 
-	/// <summary>Farm: a pig, chickens, the tractor on its route and a water pond across the track.</summary>
+	/// <summary>Farm: a pig, chickens, the tractor on a route crossing the track and a water pond across it.</summary>
 	static void Farm() {
 		GameObject pig = OnTrack("Pig", 4f, -HalfWidth - 4f, 0.5f, (int)Globals.Layer.Obstacle);
 		Box(pig, new Vector3(1, 1, 2), false);
@@ -246,7 +253,8 @@ public static partial class Scenes {
 		}
 
 		GameObject route = Obj("TractorWaypoints");
-		Vector3[] corners = { new Vector3(15, 5, 15), new Vector3(-15, 5, 15), new Vector3(-15, 5, -15), new Vector3(15, 5, -15) };
+		// A loop that crosses the track twice near waypoint 6; each stop drops to the ground.
+		Vector3[] corners = { new Vector3(-72, 5, 10), new Vector3(-48, 5, 10), new Vector3(-48, 5, -10), new Vector3(-72, 5, -10) };
 		List<TractorWaypoint> stops = new List<TractorWaypoint>();
 		for (int i = 0; i < corners.Length; i++) {
 			GameObject stop = Obj((i + 1).ToString(), route, corners[i]);
@@ -255,7 +263,7 @@ public static partial class Scenes {
 			stops[i].Initialize = true;
 			stops[i].PlayHornSound = i == 0;
 		}
-		GameObject tractorObject = Obj("Tractor", null, new Vector3(15, 0, -10), (int)Globals.Layer.Obstacle);
+		GameObject tractorObject = Obj("Tractor", null, new Vector3(-72, 0, -10), (int)Globals.Layer.Obstacle);
 		Box(tractorObject, new Vector3(2, 2, 3), false).center = new Vector3(0, 1, 0);
 		Kinematic(tractorObject);
 		tractorObject.AddComponent<AudioSource>();

@@ -36,13 +36,16 @@ public class JobsRaceTests : GameTest {
 		Assert.NotNull(player.GetComponent<Player>());
 		Assert.Equal(3, race.Racers.Count(r => r != player && r.GetComponent<WaypointFollower>() != null));
 		Dictionary<MelonRacer, Vector3> spots = race.Racers.ToDictionary(r => r, r => r.transform.position);
+		// The tractor, met in the hazards' test, is kept off this race's track.
+		UnityEngine.Object.FindObjectOfType<Tractor>().gameObject.SetActive(false);
 
 		Send("SkipButtonPressed");
 		EngineHost.Advance(1.6f);
 		Assert.Equal(Globals.RaceState.Started, Globals.State);
 		Assert.All(race.Racers, r => Assert.Equal(1, r.CurrentLap));
-		// The right arrow holds the inside line.
+		// The right arrow holds the inside line, where the item boxes' boosts are used at once.
 		Input.SetKey(KeyCode.RightArrow, true);
+		Input.SetKey(KeyCode.LeftShift, true);
 		EngineHost.Advance(10f);
 		Assert.Same(player, race.Racers[0]);
 		while (Globals.State == Globals.RaceState.Started && Time.time < 60f) EngineHost.Advance(0.5f);
@@ -51,12 +54,12 @@ public class JobsRaceTests : GameTest {
 		Assert.Equal(0, player.FinishedPlace);
 		int time = race.FinishedRaceTimes[player];
 		Assert.InRange(time, (Time.time - race.RaceStartTime - 0.5f) * 1000, (Time.time - race.RaceStartTime) * 1000);
-		Assert.InRange(player.LastLapTime, 10f, time / 1000f / 2);
+		Assert.InRange(player.LastLapTime, 5f, time / 1000f / 2);
 		Assert.True(race.PlacementScreen.gameObject.activeSelf);
 		Assert.Equal(1, Statistics.GetTotal(StatType.NumFirstPlaceFarm));
 		Assert.Equal(1, Statistics.GetTotal(StatType.NoCrashRace));
 		Assert.Equal(new[] { time, time }, new[] { Statistics.GetTotal(StatType.BestTimeFarm), Statistics.GetTotal(StatType.BestTimeOverall) });
-		Assert.InRange(Statistics.GetTotal(StatType.BestLapFarm), 10000, time / 3);
+		Assert.InRange(Statistics.GetTotal(StatType.BestLapFarm), 5000, time / 3);
 		Assert.Equal(0, Statistics.GetRace(StatType.BestTimeFarm)); // consolidated
 		Assert.True(new[] { Achievement.UnlockCastle, Achievement.NoCrashRace1 }.All(Achievements.EarnedAchievements.Contains));
 		Statistics.TotalStats = new Dictionary<StatType, StatValue>();
@@ -217,7 +220,7 @@ public class JobsRaceTests : GameTest {
 		EngineHost.Advance(0.1f);
 		PowerupHolder[] boxes = UnityEngine.Object.FindObjectsOfType<PowerupHolder>();
 		Powerup[] held = boxes.Select(box => box.CurrentPowerup.GetComponent<Powerup>()).ToArray();
-		Assert.Equal(6, held.Select(p => p.GetType()).Distinct().Count());
+		Assert.Equal(8, held.Select(p => p.GetType()).Distinct().Count());
 		Assert.All(boxes, box => Assert.Equal(box.transform.position, box.CurrentPowerup.transform.position));
 
 		MelonRacer racer = RaceManager.Instance.Racers[2];
@@ -229,8 +232,8 @@ public class JobsRaceTests : GameTest {
 		EngineHost.Advance(0.98f);
 		Assert.Null(boxes[0].CurrentPowerup);
 		EngineHost.Advance(0.04f);
-		// The seventh of the eight in the queue.
-		Assert.DoesNotContain(boxes[0].CurrentPowerup.GetComponent<Powerup>().GetType(), held.Select(p => p.GetType()));
+		// The eight boxes took the whole queue, so the first comes round again.
+		Assert.Equal(held[0].GetType(), boxes[0].CurrentPowerup.GetComponent<Powerup>().GetType());
 	}
 
 	/// <summary>Before the start (the intro not skipped), a bot stands 10 units ahead of the player.</summary>
@@ -423,6 +426,10 @@ public class JobsRaceTests : GameTest {
 		Assert.Equal(10f, player.GearSpeedBoost);
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.Equal(1.25f, player.TimeDilation);
+		// Slowed time slows the racers once: they still cover metres each real second.
+		Vector3 at = player.transform.position;
+		EngineHost.Advance(1f);
+		Assert.InRange(Vector3.Distance(at, player.transform.position), 5f, 20f);
 		Touch(player, chickens[0]);
 		Assert.Equal(100, player.HitPoints);
 		Assert.Equal(50f, helmet.Energy);
@@ -457,17 +464,31 @@ public class JobsRaceTests : GameTest {
 		Assert.Equal(new[] { 7, 9, 11 }, UnityEngine.Object.FindObjectsOfType<Pickup>().Select(p => p.AssignedWaypoint.Number).OrderBy(n => n));
 		Assert.Equal(25, Globals.SilverSeeds); // the one at 5 was removed, not collected
 
+		// A golden spoon comes within the race.
+		GoldenSpoon spoon = null;
+		for (float end = Time.time + 40f; spoon == null && Time.time < end; ) {
+			EngineHost.Advance(0.1f);
+			spoon = UnityEngine.Object.FindObjectOfType<GoldenSpoon>();
+		}
+		Assert.Contains(spoon.transform.position, spoon.AssignedWaypoint.LeftDistanceCheckers);
+		Touch(player, spoon);
+		Assert.Equal(1, Statistics.GetRace(StatType.GoldenSpoonsCollected));
+
 		// The seeds dropped in a crash are picked up again after the respawn.
+		int seeds = Globals.SilverSeeds, collected = Statistics.GetRace(StatType.SilverSeedsCollected);
 		Touch(player, UnityEngine.Object.FindObjectOfType<Chicken>());
 		SilverSeedMany dropped = UnityEngine.Object.FindObjectOfType<SilverSeedMany>();
-		Assert.Equal(25 - dropped.Value, Globals.SilverSeeds);
+		Assert.Equal(seeds - dropped.Value, Globals.SilverSeeds);
 		EngineHost.Advance(0.6f);
 		Touch(player, dropped);
-		Assert.Equal(25, Globals.SilverSeeds);
-		Assert.Equal(dropped.Value, Statistics.GetRace(StatType.SilverSeedsCollected));
-		PrefabPool.Instance.Spawn(PoolType.Pickup_GoldenSpoon, player.transform.position, Quaternion.identity);
-		EngineHost.Advance(0.02f);
-		Assert.Equal(1, Statistics.GetRace(StatType.GoldenSpoonsCollected));
+		Assert.Equal(seeds, Globals.SilverSeeds);
+		Assert.Equal(collected + dropped.Value, Statistics.GetRace(StatType.SilverSeedsCollected));
+
+		// Once the spoons collected pass the last melon's unlock, no more come.
+		Statistics.SubmitRace(StatType.GoldenSpoonsCollected, Achievement.UnlockSpike.RequiredAmount);
+		race = Race("Farm");
+		for (float end = Time.time + 30f; Time.time < end; EngineHost.Advance(0.1f)) Assert.Null(UnityEngine.Object.FindObjectOfType<GoldenSpoon>());
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<SilverSeed>()); // seeds come instead
 	}
 
 	static void DriveTo(MelonRacer racer, int waypoint) {

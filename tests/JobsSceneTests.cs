@@ -82,11 +82,12 @@ public class JobsSceneTests : JobsTest {
 	public void TutorialStepsFollowTheTrackTriggersAndThePlatform() {
 		Load("Training");
 		EngineHost.Advance(0.1f);
-		MelonRacer player = RaceManager.Instance.PlayerRacer;
 		string[] titles = { "Lean Right", "Lean Left", "Slowing Down", "Using Powerups", "Collect Golden Spoons", "Collect" + Environment.NewLine + "Silver Seeds" };
 		for (int step = 1; step <= 6; step++) {
 			if (step == 2) Application.platform = RuntimePlatform.Android;
-			Drive(player, At("TutorialStep" + step));
+			// The camera, following the player, meets the step's trigger.
+			Camera.main.transform.position = At("TutorialStep" + step);
+			EngineHost.Advance(0.06f);
 			Assert.Equal(titles[step - 1], Label("TutorialScreen/Title"));
 			// Each trigger shows its step once.
 			Assert.False(Shown("TutorialStep" + step));
@@ -95,8 +96,10 @@ public class JobsSceneTests : JobsTest {
 			if (step == 3) Assert.True(Shown("TutorialScreen/StopButtonIcon") && !Shown("TutorialScreen/TiltLeftInstructionIcon"));
 			if (step == 4) {
 				Assert.Equal("Gives your melon a" + Environment.NewLine + "boost of speed!", Label("TutorialScreen/Instruction"));
-				GameObject.Find("TutorialScreen/PowerupsGallery").GetComponent<UniflowGallery>().SelectThumbnail(2);
+				UniflowGallery gallery = GameObject.Find("TutorialScreen/PowerupsGallery").GetComponent<UniflowGallery>();
+				gallery.SelectThumbnail(2);
 				Assert.Equal("Protects your melon" + Environment.NewLine + "from harm!", Label("TutorialScreen/Instruction"));
+				Assert.Equal("Textures/Powerups/Powerup_Shield", gallery.photoList[2].name);
 			}
 		}
 		Assert.True(Shown("TutorialScreen/SilverSeedInstruction"));
@@ -124,7 +127,8 @@ public class JobsSceneTests : JobsTest {
 		AudioManager listener = UnityEngine.Object.FindObjectOfType<AudioManager>();
 		Assert.Equal(player.transform.position, listener.transform.position);
 
-		Drive(player, At("CameraAngleHigh"));
+		camera.transform.position = At("CameraAngleHigh");
+		EngineHost.Advance(0.06f);
 		Assert.Same(camera.Angles[1], camera.CurrentAngle);
 		Assert.Equal(2f, camera.CurrentAngle.positionDamping, 4);
 		EngineHost.Advance(2f);
@@ -256,7 +260,14 @@ public class JobsSceneTests : JobsTest {
 		Input.SetKey(KeyCode.RightArrow, true);
 		EngineHost.Advance(0.5f);
 		Assert.NotEqual(body, player.MyBody.transform.localRotation);
-		Assert.NotEqual(0f, player.MyMesh.transform.localRotation.z);
+		float right = player.MyMesh.transform.localRotation.z;
+		Input.SetKey(KeyCode.RightArrow, false);
+		Input.SetKey(KeyCode.LeftArrow, true);
+		EngineHost.Advance(0.5f);
+		// Left and right tilt opposite ways.
+		Assert.InRange(right, 1e-5f, 1f);
+		Assert.InRange(player.MyMesh.transform.localRotation.z, -1f, -1e-5f);
+		Input.SetKey(KeyCode.LeftArrow, false);
 		Assert.Equal(1.5f, GameObject.Find("Chicken").animation["peck"].speed);
 
 		MelonRacer bot = race.Racers.First(r => r != player);
