@@ -39,9 +39,12 @@ public static partial class Scenes {
 		return go;
 	}
 
-	/// <summary>A gate the camera, following the player, meets (tall enough for the camera's height).</summary>
+	/// <summary>
+	/// A gate the camera meets following the player (up to 9 above the track), but not flying the
+	/// intro over it (10 and higher).
+	/// </summary>
 	static void Message(string name, float index, GameObject target, string message, int value, bool once) {
-		ColliderMessage sender = Gate(name, index, 30f).AddComponent<ColliderMessage>();
+		ColliderMessage sender = Gate(name, index, 18f).AddComponent<ColliderMessage>();
 		sender.Target = target;
 		sender.Message = message;
 		sender.Value = value;

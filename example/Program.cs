@@ -24,7 +24,7 @@
 //   equip <Helmet|Rocket|Stopwatch>     equip gear on the player and switch it on, as the shop would
 //   pause on|off                        pause or resume the race (PauseManager), as a pause button would
 //   background on|off                   the phone sends the app to the background and back
-//   show screens|labels|race|stats|achievements|gui|seeds
+//   show screens|labels|race|stats|achievements|gui|pickups|seeds
 //   quit                                quit the game (it saves) and exit; the end of input does the same
 // An <object> is a name or path as GameObject.Find takes it (active objects only).
 using System;
@@ -72,7 +72,11 @@ public static class Program {
 				GameObject target = Find(word[1]);
 				if (target != null) target.SendMessage(word[2], word.Length > 3 ? Argument(word[3]) : null);
 				break;
-			case "gallery": Find(word[1]).GetComponent<UniflowGallery>().SelectThumbnail(int.Parse(word[2])); break;
+			case "gallery":
+				UniflowGallery gallery = Find(word[1]).GetComponent<UniflowGallery>();
+				gallery.SelectThumbnail(int.Parse(word[2]));
+				if (gallery.photoList.Count > 0) Console.WriteLine("showing " + gallery.photoList[gallery.selectedThumbnail].name);
+				break;
 			case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), word[1]), word[2] == "down"); break;
 			case "touch": Touch(word[1], word[2] == "down"); break;
 			case "tilt": Input.acceleration = new Vector3(float.Parse(word[1]), float.Parse(word[2]), float.Parse(word[3])); break;
@@ -163,7 +167,8 @@ public static class Program {
 					+ " next waypoint " + (racer.NextWaypoint == null ? "-" : racer.NextWaypoint.Number.ToString())
 					+ (racer.HasFinished ? " finished place " + racer.FinishedPlace : "")
 					+ (race.FinishedRaceTimes.TryGetValue(racer, out time) ? " time " + FormatTime(time) : "")
-					+ " last lap " + racer.LastLapTime.ToString("0.00") + " s");
+					+ " last lap " + racer.LastLapTime.ToString("0.00") + " s"
+					+ (racer.CurrentPowerup == null ? "" : " holding " + racer.CurrentPowerup.GetType().Name) + " at " + racer.transform.position);
 			}
 			break;
 		case "stats":
@@ -176,6 +181,11 @@ public static class Program {
 			break;
 		case "gui":
 			foreach (string shown in GUI.Shown) Console.WriteLine("  " + shown);
+			break;
+		case "pickups":
+			if (RaceManager.Instance != null && Application.loadedLevelName != "Menu") Console.WriteLine("  player at " + RaceManager.Instance.PlayerRacer.transform.position);
+			foreach (Pickup pickup in UnityEngine.Object.FindObjectsOfType<Pickup>())
+				Console.WriteLine("  " + pickup.name + " at waypoint " + (pickup.AssignedWaypoint == null ? "-" : pickup.AssignedWaypoint.Number.ToString()) + " " + pickup.transform.position);
 			break;
 		case "seeds":
 			Console.WriteLine("silver seeds " + Globals.SilverSeeds + ", golden spoons " + Statistics.GetCombined(StatType.GoldenSpoonsCollected));
