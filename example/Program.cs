@@ -28,7 +28,6 @@
 //   quit                                quit the game (it saves) and exit; the end of input does the same
 // An <object> is a name or path as GameObject.Find takes it (active objects only).
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -103,20 +102,14 @@ public static class Program {
 		return found;
 	}
 
-	static HashSet<GameObject> pressed = new HashSet<GameObject>();
-
 	/// <summary>
 	/// As NGUI's touch: a press reaches only an active button whose collider is enabled (a button
-	/// built without a collider is taken as reachable); the release goes to the button pressed.
+	/// built without a collider is taken as reachable); the release reaches the button as it is.
 	/// </summary>
 	static void Touch(string path, bool down) {
 		GameObject button = GameObject.Find(path);
 		if (button == null || (down && button.collider != null && !button.collider.enabled)) Console.WriteLine(path + " can't be touched now");
-		else if (!down && !pressed.Remove(button)) Console.WriteLine(path + " is not pressed");
-		else {
-			if (down) pressed.Add(button);
-			button.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
-		}
+		else button.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static object Argument(string text) {
@@ -183,7 +176,6 @@ public static class Program {
 			foreach (string shown in GUI.Shown) Console.WriteLine("  " + shown);
 			break;
 		case "pickups":
-			if (RaceManager.Instance != null && Application.loadedLevelName != "Menu") Console.WriteLine("  player at " + RaceManager.Instance.PlayerRacer.transform.position);
 			foreach (Pickup pickup in UnityEngine.Object.FindObjectsOfType<Pickup>())
 				Console.WriteLine("  " + pickup.name + " at waypoint " + (pickup.AssignedWaypoint == null ? "-" : pickup.AssignedWaypoint.Number.ToString()) + " " + pickup.transform.position);
 			break;
