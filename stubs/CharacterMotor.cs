@@ -75,10 +75,14 @@ public class CharacterMotor : MonoBehaviour
 			step.y = velocity.y * deltaTime;
 		}
 
-		// The horizontal velocity kept is the one actually moved, so a blocked racer slows down.
+		// The horizontal velocity kept is the part of the actual movement along the intended one, at
+		// most that, so a blocked racer slows down and a collision's push does not become speed.
 		Vector3 before = transform.position;
 		controller.Move(step);
 		Vector3 moved = (transform.position - before) / deltaTime;
-		movement.velocity = new Vector3(moved.x, velocity.y, moved.z);
+		float speed = horizontal.magnitude;
+		Vector3 direction = speed > 0f ? horizontal / speed : Vector3.zero;
+		horizontal = direction * Mathf.Clamp(Vector3.Dot(new Vector3(moved.x, 0f, moved.z), direction), 0f, speed);
+		movement.velocity = new Vector3(horizontal.x, velocity.y, horizontal.z);
 	}
 }

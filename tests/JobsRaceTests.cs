@@ -208,6 +208,26 @@ public class JobsRaceTests : GameTest {
 		Assert.InRange(Vector3.Distance(last.GetRespawnPoint(), player.transform.position), 0f, 1f);
 	}
 
+	[Fact]
+	public void RacersCrashedTogetherRespawnOnOneSpotAndDriveOnAtTheirOwnSpeed() {
+		RaceManager race = Race("Farm");
+		EngineHost.Advance(3f);
+		MelonRacer[] bots = race.Racers.Where(r => r != race.PlayerRacer).Take(2).ToArray();
+		bots[1].LastWaypoint = bots[0].LastWaypoint;
+		bots[1].NextWaypoint = bots[0].NextWaypoint;
+		// As the wand's lightning does: both crashed in one frame, so both respawn on one spot.
+		foreach (MelonRacer bot in bots) bot.TakeDamage(1000);
+		Vector3 spot = bots[0].LastWaypoint.GetRespawnPoint();
+		EngineHost.Advance(2.2f);
+		Assert.All(bots, bot => {
+			Vector3 velocity = bot.Motor.movement.velocity;
+			Assert.True(bot.CanControl);
+			Assert.InRange(new Vector3(velocity.x, 0f, velocity.z).magnitude, 0f, bot.Motor.movement.maxForwardSpeed + 0.01f);
+			Assert.InRange(bot.transform.position.y, 0f, 2f);
+			Assert.InRange(Vector3.Distance(spot, bot.transform.position), 0f, bot.Motor.movement.maxForwardSpeed * 1.2f);
+		});
+	}
+
 	/// <summary>Puts the racer where the thing is, as driving into it would, for one frame.</summary>
 	static void Touch(MelonRacer racer, Component thing) {
 		racer.transform.position = thing.transform.position;
