@@ -80,9 +80,8 @@ public class CharacterMotor : MonoBehaviour
 		Vector3 before = transform.position;
 		controller.Move(step);
 		Vector3 moved = (transform.position - before) / deltaTime;
-		float speed = horizontal.magnitude;
-		Vector3 direction = speed > 0f ? horizontal / speed : Vector3.zero;
-		horizontal = direction * Mathf.Clamp(Vector3.Dot(new Vector3(moved.x, 0f, moved.z), direction), 0f, speed);
+		Vector3 direction = horizontal.normalized;
+		horizontal = direction * Mathf.Clamp(Vector3.Dot(new Vector3(moved.x, 0f, moved.z), direction), 0f, horizontal.magnitude);
 		movement.velocity = new Vector3(horizontal.x, velocity.y, horizontal.z);
 	}
 }
