@@ -289,6 +289,8 @@ public static class Achievements {
 		if (type == StatType.WaterCrash){
 			if (Statistics.GetCombined(StatType.WaterCrash) >= Achievement.WaterCrash.RequiredAmount){
 				AddEarned(Achievement.WaterCrash);
+			} else {
+				SocialManager.IncrementAchievementProgress(Achievement.WaterCrash);
 			}
 		}
 		

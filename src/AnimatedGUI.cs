@@ -78,9 +78,8 @@ public class AnimatedGUI : MonoBehaviour
 		int currentRow = Rows - 1;
 		int currentColumn = 0;
 
-		// Copies NumOfFrames - 1 tiles, so the last listed frame is never read; Update uses the
-		// same bound.
-		for(int currentFrame = 0; currentFrame < NumOfFrames - 1; currentFrame++)
+		// Copies NumOfFrames tiles; Update uses the same bound.
+		for(int currentFrame = 0; currentFrame < NumOfFrames; currentFrame++)
 		{
 			int x = tileWidth * currentColumn;
 			int y = tileHeight * currentRow;
@@ -103,7 +102,17 @@ public class AnimatedGUI : MonoBehaviour
 			}
 		}
 
+		// The blank texture is shown no more once the first frame is.
+		Destroy(currentTexture);
 		Initialize();
+	}
+
+	void OnDestroy()
+	{
+		foreach(Texture2D frame in frames)
+		{
+			Destroy(frame);
+		}
 	}
 	
 	// Update is called once per frame
@@ -130,9 +139,8 @@ public class AnimatedGUI : MonoBehaviour
 
 	public void Initialize()
 	{
-		// Only reassigns the field; the GUITexture keeps showing the blank texture set in Start,
-		// as does the assignment in UpdateOffset.
 		currentTexture = frames[0];
+		guiTexture.texture = currentTexture;
 	}
     #endregion
 
@@ -148,9 +156,10 @@ public class AnimatedGUI : MonoBehaviour
 		// Frame index grows with elapsed time: at 12 frames per second, 0.5s gives frame 6.
 		int index = (int)(currentTime * FramesPerSecond);
 
-		if(index < NumOfFrames - 1)
+		if(index < NumOfFrames)
 		{
 			currentTexture = frames[index];
+			guiTexture.texture = currentTexture;
 		}
 		else
 		{

@@ -32,6 +32,10 @@ public class CameraControl : MonoBehaviour {
 	}
 
 	private void HandleRaceRestarting(object sender, System.EventArgs e) {
+		if(currentAngleDampIsHalved) {
+			ResetDamp();
+			CancelInvoke("ResetDamp");
+		}
 		CurrentAngle = Angles[0];
 	}
 

@@ -22,7 +22,7 @@ public class DrawBridge : MonoBehaviour {
             // retries until CoolOff.
             DeactivateBridge();
             //Lets make the bridge randomly drop based on DropChance.
-            if (Random.Range(0, 100) <= DropChance)
+            if (Random.Range(0, 100) < DropChance)
             {
                 DropBridge();
             }

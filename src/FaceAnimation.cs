@@ -79,8 +79,9 @@ public class FaceAnimation : MonoBehaviour {
         }
 
         // The pause length comes from PauseTimes at the same index, so both lists must stay the
-        // same length and in the same order.
-        if (PauseFrames.Contains(currentFrame))
+        // same length and in the same order. A non-looping animation that has stopped on frame 0
+        // is not scheduled again.
+        if (PauseFrames.Contains(currentFrame) && (Loop || currentFrame != 0))
         {
             Stop();
             float pauseTime = PauseTimes[PauseFrames.IndexOf(currentFrame)];

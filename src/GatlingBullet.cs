@@ -32,6 +32,7 @@ public class GatlingBullet : Poolable
     {
         base.Recycled();
         CancelInvoke("Expire");
+        CancelInvoke("LateTrailEnable");
         Owner = null;
         // A negative trail time clears the trail while the bullet is in the pool.
         Trail.time = -1f;

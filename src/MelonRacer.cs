@@ -785,6 +785,8 @@ public class MelonRacer : Damageable, IComparable
 	public void EnableRespawnProtection()
 	{
 		RespawnProtection = true;
+		CancelInvoke("ExpireRespawnProtection");
+		CancelInvoke("BlinkRespawnShield");
 		Invoke("ExpireRespawnProtection", respawnProtectionDuration);
 		// Blinking alternates 0.17 s on and 0.10 s off until ExpireRespawnProtection cancels it.
 		Invoke("BlinkRespawnShield", 0.17f);

@@ -25,12 +25,11 @@ public class TurnTilter : MonoBehaviour
         // cross product points up.
         rotationAngle = AngleDir(Melon.transform.forward, lastForward, Vector3.up);
 
-		// Lerps from the quaternion's z component, not from an angle, towards a target measured in
-		// degrees.
-		zRotation = Mathf.Lerp(transform.localRotation.z, rotationAngle * RotationFactor * speedDampFactor,
+		// Eases from the last tilt, in degrees, towards the target tilt.
+		zRotation = Mathf.Lerp(zRotation, rotationAngle * RotationFactor * speedDampFactor,
 		                       Time.deltaTime * RotationDampening);
 		
-		transform.localRotation = Quaternion.Euler(transform.localRotation.x, transform.localRotation.y, zRotation);
+		transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, zRotation);
 
 		// Stored after use, so the first frame compares against a zero vector.
 		lastForward = Melon.transform.forward;

@@ -26,9 +26,8 @@ public class VelocitySpinner : MonoBehaviour
 			}
 
 			transform.RotateAroundLocal(Vector3.left, spinSpeed);
-			// Not updated while floating, so the first frame after landing counts the whole
-			// distance moved while floating.
-			lastLocation = Target.transform.position;
 		}
+		// Kept while floating too, so landing gives no spin for the distance floated.
+		lastLocation = Target.transform.position;
 	}
 }

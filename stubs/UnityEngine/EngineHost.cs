@@ -82,7 +82,9 @@ namespace UnityEngine {
 			if (obj == null) return;
 			GameObject go = obj as GameObject;
 			if (go == null) {
-				Component c = (Component)obj;
+				// A texture or another asset is only marked gone.
+				Component c = obj as Component;
+				if (c == null) { obj.destroyed = true; return; }
 				if (c is Behaviour) { if (c.gameObject.activeInHierarchy) CallDisable((Behaviour)c); if (((Behaviour)c).awoken) Scripts.Send((Behaviour)c, "OnDestroy"); }
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
