@@ -141,6 +141,14 @@ public class JobsSceneTests : JobsTest {
 		player.Explode();
 		EngineHost.Advance(0.04f);
 		Assert.Equal(camera.transform.position, listener.transform.position);
+
+		// A restart within two seconds of a new angle gives that angle its damping back.
+		camera.SendMessage("ChangeAngle", 1);
+		RaceManager.Instance.Restart();
+		EngineHost.Advance(2.1f);
+		Assert.Same(camera.Angles[0], camera.CurrentAngle);
+		Assert.Equal(4f, camera.Angles[0].positionDamping, 4);
+		Assert.Equal(3f, camera.Angles[1].positionDamping, 4);
 	}
 
 	[Fact]
@@ -257,9 +265,15 @@ public class JobsSceneTests : JobsTest {
 		RaceManager race = Race("Farm");
 		MelonRacer player = race.PlayerRacer;
 		Quaternion body = player.MyBody.transform.localRotation;
+		// The tilt keeps the mesh's own turn and eases in, so it grows from frame to frame.
+		player.MyMesh.transform.localRotation = Quaternion.Euler(0, 30, 0);
 		Input.SetKey(KeyCode.RightArrow, true);
-		EngineHost.Advance(0.5f);
+		EngineHost.Advance(0.1f);
+		float early = player.MyMesh.transform.localEulerAngles.z;
+		EngineHost.Advance(0.4f);
 		Assert.NotEqual(body, player.MyBody.transform.localRotation);
+		Assert.Equal(30f, player.MyMesh.transform.localEulerAngles.y, 2);
+		Assert.InRange(player.MyMesh.transform.localEulerAngles.z, early * 2f, 90f);
 		float right = player.MyMesh.transform.localRotation.z;
 		Input.SetKey(KeyCode.RightArrow, false);
 		Input.SetKey(KeyCode.LeftArrow, true);
@@ -290,5 +304,40 @@ public class JobsSceneTests : JobsTest {
 		Assert.False(button.collider.enabled);
 		EngineHost.Advance(0.6f);
 		Assert.True(button.collider.enabled);
+
+		// A face reset mid-sequence, or while its start waits, rests: Oscar's mouth at 0.2.
+		FaceMorph face = player.MyFace.GetComponent<FaceMorph>();
+		face.Play();
+		EngineHost.Advance(0.1f);
+		face.Reset();
+		EngineHost.Advance(0.5f);
+		Assert.Equal(0.2f, Weight(face.morpher, 2));
+		face.Play(0.2f);
+		face.Reset();
+		EngineHost.Advance(0.5f);
+		Assert.Equal(0.2f, Weight(face.morpher, 2));
+
+		// An animated label shows each frame of its sheet in turn, from the top left, the last too.
+		Texture2D sheet = new Texture2D(4, 2);
+		sheet.SetPixels(2, 0, 2, 2, Enumerable.Repeat(Color.red, 4).ToArray());
+		GameObject labelObject = Inactive("AnimatedLabel");
+		AnimatedGUI label = labelObject.AddComponent<AnimatedGUI>();
+		label.SpriteSheet = sheet;
+		label.Columns = 2;
+		label.Rows = 1;
+		label.NumOfFrames = 2;
+		label.FramesPerSecond = 2;
+		label.IsPlaying = true;
+		labelObject.SetActive(true);
+		EngineHost.Advance(0.1f);
+		Assert.Same(label.frames[0], label.guiTexture.texture);
+		EngineHost.Advance(0.5f);
+		Assert.Same(label.frames[1], label.guiTexture.texture);
+		Assert.Equal(Color.red, ((Texture2D)label.guiTexture.texture).GetPixels(0, 0, 1, 1)[0]);
+	}
+
+	static float Weight(PolyMorpher morpher, int index) {
+		var weights = (System.Collections.Generic.List<float>)typeof(PolyMorpher).GetField("shapeWeights", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(morpher);
+		return weights[index];
 	}
 }
