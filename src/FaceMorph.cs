@@ -244,8 +244,8 @@ public class FaceMorph : MonoBehaviour {
 
     /// <summary>
     /// Stops the sequence, a pending start and the running tweens, and sets each character's rest
-    /// values. Oscar's weight 2 rests at 0.2 and
-    /// Spike's weight 0 at 0.5, matching where their sequences start and end.
+    /// values. Oscar's weight 2 rests at 0.2 and Spike's weight 0 at 0.5, matching where their
+    /// sequences start and end.
     /// </summary>
     public void Reset()
     {
