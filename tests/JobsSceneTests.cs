@@ -243,6 +243,7 @@ public class JobsSceneTests : JobsTest {
 	public void DroppedSeedsComeFromThePoolGoBackWhenCollectedAndAreReused() {
 		RaceManager race = Race("Farm");
 		MelonRacer bot = race.Racers.First(r => r != race.PlayerRacer);
+		Vector3 start = race.PlayerRacer.transform.position;
 		bot.Explode();
 		SilverSeedMany dropped = GameObject.Find("Pickup_SilverSeedMany(Clone)").GetComponent<SilverSeedMany>();
 		int seeds = Globals.SilverSeeds;
@@ -251,7 +252,9 @@ public class JobsSceneTests : JobsTest {
 		Assert.False(dropped.gameObject.activeSelf);
 		Assert.Same(PrefabPool.Instance.transform, dropped.transform.parent);
 
-		// The next drop is the same object, collectable again.
+		// The next drop is the same object, collectable again. The player drives on from clear of the
+		// debris, where it could stall, explode and draw that drop itself.
+		Drive(race.PlayerRacer, start);
 		EngineHost.Advance(1f);
 		bot.Explode();
 		Assert.True(dropped.gameObject.activeSelf);
