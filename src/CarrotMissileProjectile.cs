@@ -125,8 +125,8 @@ public class CarrotMissileProjectile : Poolable
 
     private void TryAcquireTarget()
     {
-        // Only colliders on layer 12 are considered as candidates.
-        Collider[] seeking = Physics.OverlapSphere(transform.position, TargetDistance, 1<<12);
+        // Only colliders on the racer layer are considered as candidates.
+        Collider[] seeking = Physics.OverlapSphere(transform.position, TargetDistance, 1 << Layers.RACER);
         foreach (Collider col in seeking)
         {
             MelonRacer seekTarget = col.gameObject.GetComponent<MelonRacer>();
@@ -153,8 +153,8 @@ public class CarrotMissileProjectile : Poolable
         if(pooled)
             return;
         
-        // Layer 10 hits make the missile explode; a collider named Chicken is also killed first.
-        if(other.gameObject.layer == 10)
+        // Obstacle-layer hits make the missile explode; a collider named Chicken is also killed first.
+        if(other.gameObject.layer == (int)Globals.Layer.Obstacle)
         {
             if(other.name == "Chicken")
             {

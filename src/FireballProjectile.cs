@@ -114,8 +114,8 @@ public class FireballProjectile : Poolable
 
     private void TryAcquireTarget()
     {
-        // Searches layer 12 for racers within 80 degrees ahead, keeping the closest.
-        Collider[] seeking = Physics.OverlapSphere(transform.position, TargetDistance, 1<<12);
+        // Searches the racer layer for racers within 80 degrees ahead, keeping the closest.
+        Collider[] seeking = Physics.OverlapSphere(transform.position, TargetDistance, 1 << Layers.RACER);
         foreach (Collider col in seeking)
         {
             MelonRacer seekTarget = col.gameObject.GetComponent<MelonRacer>();
@@ -142,7 +142,7 @@ public class FireballProjectile : Poolable
         if(pooled)
             return;
         
-        if(other.gameObject.layer == 10)
+        if(other.gameObject.layer == (int)Globals.Layer.Obstacle)
         {
             if(other.name == "Chicken")
             {

@@ -22,13 +22,13 @@ public class GlueBomb : OneUsePowerup
         }
   
         RaycastHit hit;
-        Physics.Raycast(targetPoint,-Vector3.up,out hit, Mathf.Infinity, 1<<8);
-        // A zero hit point means the downward raycast onto layer 8 missed, so the aim point is
+        Physics.Raycast(targetPoint,-Vector3.up,out hit, Mathf.Infinity, 1 << Layers.TRACK);
+        // A zero hit point means the downward raycast onto the track layer missed, so the aim point is
         // kept as it was.
         if (hit.point != Vector3.zero)
             targetPoint = hit.point;
         
-        GlueBombProjectile bomb = PrefabPool.Instance.Spawn(PoolType.Projectile_GlueBomb,Owner.transform.position+Owner.transform.up*2f+Owner.transform.forward*1f, Quaternion.Euler(new Vector3(90,0,0))).GetComponent<GlueBombProjectile>();
+        GlueBombProjectile bomb = PrefabPool.Instance.Spawn(PoolType.Projectile_GlueBomb,Owner.transform.position+Owner.transform.up*2f+Owner.transform.forward, Quaternion.Euler(new Vector3(90,0,0))).GetComponent<GlueBombProjectile>();
         bomb.Owner = Owner;
         bomb.TargetPoint = targetPoint;
         bomb.Fire();

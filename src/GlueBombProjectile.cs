@@ -25,7 +25,7 @@ public class GlueBombProjectile : Poolable
     
     void FixedUpdate()
     {
-        // Moves a fixed 0.6 units toward TargetPoint each physics step; it lands on layer 8 rather
+        // Moves a fixed 0.6 units toward TargetPoint each physics step; it lands on the track rather
         // than stopping at the point.
         rigidbody.MovePosition(rigidbody.position + (TargetPoint - rigidbody.position).normalized * 0.6f);
         transform.Rotate(RandomRotation);
@@ -38,15 +38,15 @@ public class GlueBombProjectile : Poolable
             return;
 
         //Terrain ouch
-        if(other.gameObject.layer == 8)
+        if(other.gameObject.layer == Layers.TRACK)
             Explode();
     }
     
     void Explode()
     {
         RaycastHit hit;
-        // Casts down from 3 units above so the puddle sits on the layer 8 ground under the bomb.
-        Physics.Raycast(transform.position + Vector3.up * 3, -Vector3.up, out hit, Mathf.Infinity, 1<<8);
+        // Casts down from 3 units above so the puddle sits on the track under the bomb.
+        Physics.Raycast(transform.position + Vector3.up * 3, -Vector3.up, out hit, Mathf.Infinity, 1 << Layers.TRACK);
         
         // If the raycast hits nothing, hit.point is the zero vector and the puddle spawns there.
         GlueAreaEffect effect = PrefabPool.Instance.Spawn(PoolType.Effect_GlueAreaEffect, hit.point, Quaternion.identity).GetComponent<GlueAreaEffect>();

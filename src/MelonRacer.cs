@@ -185,7 +185,7 @@ public class MelonRacer : Damageable, IComparable
 	/// </summary>
 	public float TimeDilation = 1f;
 	/// <summary>
-	/// Damage dealt per hit on a layer-10 obstacle, applied at most once per second.
+	/// Damage dealt per hit on an Obstacle-layer object, applied at most once per second.
 	/// </summary>
 	public int ObstacleCollisionDamage = 100;
 
@@ -583,7 +583,7 @@ public class MelonRacer : Damageable, IComparable
 		
 		// Trigger and controller hits share the same damage rule and the same 1-second immunity
 		// flag.
-		if (hit.gameObject.layer == 10 && //10 = Static Obstacle
+		if (hit.gameObject.layer == (int)Globals.Layer.Obstacle &&
 		    CanControl && //not currently exploding
 		    takeObstacleDamage)
 		{
@@ -598,7 +598,7 @@ public class MelonRacer : Damageable, IComparable
 	{
 		hit.gameObject.SendMessage("MelonCollision", this, SendMessageOptions.DontRequireReceiver);
 		
-		if (hit.gameObject.layer == 10 && //10 = Static Obstacle
+		if (hit.gameObject.layer == (int)Globals.Layer.Obstacle &&
 		    CanControl && //not currently exploding
 		    takeObstacleDamage)
 		{

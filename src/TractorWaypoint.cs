@@ -13,9 +13,9 @@ public class TractorWaypoint : MonoBehaviour
 		if(Initialize)
 		{
 			RaycastHit hitInfo;
-			// Layer mask 256 is layer 8 only. If the ray hits nothing, hitInfo.point stays at the
+			// Only the track layer is hit. If the ray hits nothing, hitInfo.point stays at the
 			// origin and the waypoint moves there.
-			Physics.Raycast(transform.position, Vector3.down, out hitInfo, Mathf.Infinity, 256);
+			Physics.Raycast(transform.position, Vector3.down, out hitInfo, Mathf.Infinity, 1 << Layers.TRACK);
 			transform.position = hitInfo.point;
 		}
 	}

@@ -8,8 +8,8 @@ public class WaterSplash : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		// Only objects on layer 12 make a splash.
-		if(other.gameObject.layer != 12)
+		// Only racers make a splash.
+		if(other.gameObject.layer != Layers.RACER)
 			return;
 
 		if(splashEnabled)
