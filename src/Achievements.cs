@@ -295,12 +295,12 @@ public static class Achievements {
 		}
 		
 		if (type == StatType.NoCrashRace){
-			int racesWon = Statistics.GetCombined(StatType.NoCrashRace);
-			if (racesWon >= Achievement.NoCrashRace1.RequiredAmount){
+			int noCrashRaces = Statistics.GetCombined(StatType.NoCrashRace);
+			if (noCrashRaces >= Achievement.NoCrashRace1.RequiredAmount){
 				AddEarned(Achievement.NoCrashRace1);
 			}
 			
-			if (racesWon >= Achievement.NoCrashRace2.RequiredAmount){
+			if (noCrashRaces >= Achievement.NoCrashRace2.RequiredAmount){
 				AddEarned(Achievement.NoCrashRace2);
 			} else {
 				SocialManager.IncrementAchievementProgress(Achievement.NoCrashRace2);

@@ -39,29 +39,29 @@ public class MelonRacer : Damageable, IComparable
 
 		// A null or non-MelonRacer argument is ranked as even with this melon rather than
 		// throwing.
-		MelonRacer melon2 = obj as MelonRacer;
+		MelonRacer otherMelon = obj as MelonRacer;
 		//in case obj is not a MelonRacer, declare them as even.
-		if (melon2 == null)
+		if (otherMelon == null)
 		{
 			return 0;
 		}
 
 		//if this melon finished and the other didn't, this melon is ahead
-		if (HasFinished && !melon2.HasFinished)
+		if (HasFinished && !otherMelon.HasFinished)
 		{
 			return -1;
 		}
 		//if this melon didn't finish and the other did, this melon is behind
-		else if (!HasFinished && melon2.HasFinished)
+		else if (!HasFinished && otherMelon.HasFinished)
 		{
 			return 1;
 		}
 		//if both finished, check who finished first
-		else if (HasFinished && melon2.HasFinished)
+		else if (HasFinished && otherMelon.HasFinished)
 		{
 			// Finishing places are unique per racer, so equal places fall through to 1 only when
 			// comparing two different finished melons with the same place.
-			if (FinishedPlace < melon2.FinishedPlace)
+			if (FinishedPlace < otherMelon.FinishedPlace)
 			{
 				return -1;
 			}
@@ -69,11 +69,11 @@ public class MelonRacer : Damageable, IComparable
 		}
 
 		//determine who's further along the race track
-		if (melon2.CurrentLap > CurrentLap)
+		if (otherMelon.CurrentLap > CurrentLap)
 		{
 			return 1;
 		}
-		else if (melon2.CurrentLap < CurrentLap)
+		else if (otherMelon.CurrentLap < CurrentLap)
 		{
 			return -1;
 		}
@@ -81,15 +81,15 @@ public class MelonRacer : Damageable, IComparable
 		{
 			// The finish line, waypoint 0, is the last one each lap.
 			int next = NextWaypoint.Number == 0 ? Level.NumOfWaypoints : NextWaypoint.Number;
-			int next2 = melon2.NextWaypoint.Number == 0 ? Level.NumOfWaypoints : melon2.NextWaypoint.Number;
-			if (next2 > next)
+			int otherNext = otherMelon.NextWaypoint.Number == 0 ? Level.NumOfWaypoints : otherMelon.NextWaypoint.Number;
+			if (otherNext > next)
 			{
 				return 1;
 			}
 			//use NextWaypoint and not LastWaypoint because otherwise we would be unable
 			//to catch a melon that crashed at the end of a lap, as a crash would set its LastWaypoint
 			//back to the beginning of that lap
-			else if (next2 < next)
+			else if (otherNext < next)
 			{
 				return -1;
 			}
@@ -97,16 +97,16 @@ public class MelonRacer : Damageable, IComparable
 			{
 				//determine how close each melon is to its next waypoint
 				//the melon closer to its next waypoint is considered further along the track
-				float melon2DistanceToNextWaypoint = melon2.NextWaypoint.ClosestDistance(melon2.transform.position);
+				float otherDistanceToNextWaypoint = otherMelon.NextWaypoint.ClosestDistance(otherMelon.transform.position);
 				// Both distances are measured to each melon's own next waypoint, which is the same
 				// waypoint here because lap and waypoint number are equal.
 				float thisDistanceToNextWaypoint = NextWaypoint.ClosestDistance(transform.position);
 				
-				if (melon2DistanceToNextWaypoint < thisDistanceToNextWaypoint)
+				if (otherDistanceToNextWaypoint < thisDistanceToNextWaypoint)
 				{
 					return 1;
 				}
-				else if (melon2DistanceToNextWaypoint > thisDistanceToNextWaypoint)
+				else if (otherDistanceToNextWaypoint > thisDistanceToNextWaypoint)
 				{
 					return -1;
 				}

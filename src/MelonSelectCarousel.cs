@@ -127,20 +127,20 @@ public class MelonSelectCarousel : MonoBehaviour {
 	private void MelonLockPrep(GameObject melon) {
 		// Melons not named below count as unlocked, with no requirement shown.
 		bool unlocked = true;
-		int num = Statistics.GetCombined(StatType.GoldenSpoonsCollected);
+		int spoonsCollected = Statistics.GetCombined(StatType.GoldenSpoonsCollected);
 		int numRemain = 0;
 
 		if (melon.name == "Melon_Melonie") {
 			unlocked = Achievements.HasEarned(Achievement.UnlockMelonie);
-			numRemain = Achievement.UnlockMelonie.RequiredAmount - num;
+			numRemain = Achievement.UnlockMelonie.RequiredAmount - spoonsCollected;
 		}
 		else if (melon.name == "Melon_Gary") {
 			unlocked = Achievements.HasEarned(Achievement.UnlockGary);
-			numRemain = Achievement.UnlockGary.RequiredAmount - num;
+			numRemain = Achievement.UnlockGary.RequiredAmount - spoonsCollected;
 		}
 		else if (melon.name == "Melon_Spike") {
 			unlocked = Achievements.HasEarned(Achievement.UnlockSpike);
-			numRemain = Achievement.UnlockSpike.RequiredAmount - num;
+			numRemain = Achievement.UnlockSpike.RequiredAmount - spoonsCollected;
 		}
 
         GameObject statTab = GetMelonStat(melon);

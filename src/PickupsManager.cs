@@ -77,25 +77,25 @@ public class PickupsManager : MonoBehaviour {
 
 
 		// Spawns four waypoints ahead of the one just reached.
-		Waypoint nextTwoWayPoint = w.WaypointReached.NextWaypoint.NextWaypoint.NextWaypoint.NextWaypoint;
+		Waypoint spawnWaypoint = w.WaypointReached.NextWaypoint.NextWaypoint.NextWaypoint.NextWaypoint;
 		// A spoon is forced once the counter goes negative, or rolls GoldenSpoonChance percent
 		// once below half the minimum; with 30 that means below 15 or after 31 seeds.
 		if (spawnGoldenSpoons && (goldenSpoonCount < 0 || (Random.Range(0,100) < GoldenSpoonChance && goldenSpoonCount < GoldenSpoonMinFreq / 2))) {
 			goldenSpoonCount = GoldenSpoonMinFreq;
-			int nextPos = Random.Range(0, nextTwoWayPoint.LeftDistanceCheckers.Length);
+			int nextPos = Random.Range(0, spawnWaypoint.LeftDistanceCheckers.Length);
 
-			Vector3 pos = nextTwoWayPoint.LeftDistanceCheckers[nextPos];
+			Vector3 pos = spawnWaypoint.LeftDistanceCheckers[nextPos];
 			Pickup spawnedPickup = PrefabPool.Instance.Spawn(PoolType.Pickup_GoldenSpoon, pos, Quaternion.identity).GetComponent<Pickup>();
-			spawnedPickup.AssignedWaypoint = nextTwoWayPoint;
+			spawnedPickup.AssignedWaypoint = spawnWaypoint;
 			pickups.Add(spawnedPickup);
 
 		} else {
 			goldenSpoonCount -= 1;
 			// Seeds use at most the first 7 right-side spots.
-			int nextPos = Random.Range(0, Mathf.Min(nextTwoWayPoint.RightDistanceCheckers.Length,7));
-			Vector3 pos = nextTwoWayPoint.RightDistanceCheckers[nextPos];
+			int nextPos = Random.Range(0, Mathf.Min(spawnWaypoint.RightDistanceCheckers.Length,7));
+			Vector3 pos = spawnWaypoint.RightDistanceCheckers[nextPos];
 			Pickup spawnedPickup = PrefabPool.Instance.Spawn(PoolType.Pickup_SilverSeed, pos, Quaternion.identity).GetComponent<Pickup>();
-			spawnedPickup.AssignedWaypoint = nextTwoWayPoint;
+			spawnedPickup.AssignedWaypoint = spawnWaypoint;
 			pickups.Add(spawnedPickup);
 		}
 	}

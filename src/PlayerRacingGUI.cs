@@ -128,41 +128,40 @@ public class PlayerRacingGUI : MonoBehaviour
     void PlayerPowerupPickedUp(object sender, EventArgs e)
     {
         PowerupIcon.gameObject.SetActive(true);
-        // This variable holds the powerup, not the player. An unmatched type keeps the previous
-        // sprite name.
-        Powerup player = playerRacer.CurrentPowerup;
+        // An unmatched type keeps the previous sprite name.
+        Powerup powerup = playerRacer.CurrentPowerup;
 
-        if (player is Boost)
+        if (powerup is Boost)
         {
             PowerupIcon.spriteName = BoostIcon;
         }
-        else if (player is Shield)
+        else if (powerup is Shield)
         {
 			PowerupIcon.spriteName = ShieldIcon;
 		}
-        else if (player is TNT)
+        else if (powerup is TNT)
         {
 			PowerupIcon.spriteName = TNTIcon;
 		}
-        else if (player is CarrotMissile)
+        else if (powerup is CarrotMissile)
         {
             PowerupIcon.spriteName = CarrotIcon;
 		}
-        else if (player is GlueBomb)
+        else if (powerup is GlueBomb)
         {
             PowerupIcon.spriteName = GlueBombIcon;
         }
-        else if (player is GatlingSeedGun)
+        else if (powerup is GatlingSeedGun)
 		{
 			PowerupIcon.spriteName = SeedGunIcon;
 		}
-		else if (player is SuperMelon)
+		else if (powerup is SuperMelon)
 		{
 			PowerupIcon.spriteName = SuperMelonIcon;
 		}
-        else if(player is MagicWand)
+        else if(powerup is MagicWand)
         {
-            MagicWand wand = player as MagicWand;
+            MagicWand wand = powerup as MagicWand;
             if (wand.myWandType == MagicWand.WandType.Earth)
             {
                 PowerupIcon.spriteName = WandEarthIcon;
@@ -177,7 +176,7 @@ public class PlayerRacingGUI : MonoBehaviour
             }
         }
         // Subscribed on each pickup; the expiry handler removes the subscription.
-        player.Expired += new EventHandler(PlayerPowerupExpired);
+        powerup.Expired += new EventHandler(PlayerPowerupExpired);
     }
 
     void PlayerPowerupExpired(object sender, EventArgs e)

@@ -35,7 +35,7 @@ public class TNT : OneUsePowerup {
 				if (dis < 7) {
 					continue;
 				}
-				Vector3 direction = (disVector).normalized;
+				Vector3 direction = disVector.normalized;
 				float angle = Vector3.Angle(direction, Owner.transform.forward);
 				if (angle > 70) {
 					continue;
@@ -54,11 +54,11 @@ public class TNT : OneUsePowerup {
 		} else {
 			targetPoint = Owner.transform.TransformPoint(TargetOffset) + Owner.Motor.movement.velocity * VelocityFactor;
 		}
-		RaycastHit hit2;
-		Physics.Raycast(targetPoint, Vector3.down, out hit2, float.PositiveInfinity, 1 << Layers.TRACK);
+		RaycastHit groundHit;
+		Physics.Raycast(targetPoint, Vector3.down, out groundHit, float.PositiveInfinity, 1 << Layers.TRACK);
 		// A zero point means the raycast missed, so the unsnapped aim point is kept.
-		if (hit2.point != Vector3.zero) {
-			targetPoint = hit2.point;
+		if (groundHit.point != Vector3.zero) {
+			targetPoint = groundHit.point;
 		}
 		TNTProjectile projectile = PrefabPool.Instance.Spawn(
 			PoolType.Projectile_TNT, 

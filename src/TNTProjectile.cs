@@ -54,10 +54,10 @@ public class TNTProjectile : Poolable {
 
 		Collider[] hitColliders = Physics.OverlapSphere(transform.position, ExplosionRadius, 1 << Layers.RACER);
 		// Item boxes are also hit so they can be destroyed by the blast.
-		Collider[] hitColliders2 = Physics.OverlapSphere(transform.position, ExplosionRadius, 1 << Layers.ITEMBOX);
-		Collider[] combinedColliders = new Collider[hitColliders.Length + hitColliders2.Length];
+		Collider[] itemBoxColliders = Physics.OverlapSphere(transform.position, ExplosionRadius, 1 << Layers.ITEMBOX);
+		Collider[] combinedColliders = new Collider[hitColliders.Length + itemBoxColliders.Length];
 		hitColliders.CopyTo(combinedColliders,0);
-		hitColliders2.CopyTo(combinedColliders,hitColliders.Length);
+		itemBoxColliders.CopyTo(combinedColliders,hitColliders.Length);
 		
 		List<Damageable> victims = new List<Damageable>();
 		foreach(Collider hitCollider in combinedColliders) {
@@ -79,11 +79,11 @@ public class TNTProjectile : Poolable {
 			victims.Add(damageableObject);
 		}
 		int meloncount = 0;
-		foreach(Damageable damageableObject2 in victims) {
-			if (damageableObject2 is MelonRacer) {
+		foreach(Damageable victim in victims) {
+			if (victim is MelonRacer) {
 				meloncount += 1;
 			}
-			damageableObject2.TakeDamage(Damage, Owner.gameObject, this);
+			victim.TakeDamage(Damage, Owner.gameObject, this);
 		}
 		// Exactly three racers in one blast awards the achievement; four or more do not.
 		if (Owner.tag == "Player" && meloncount == 3) {
