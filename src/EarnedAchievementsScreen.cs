@@ -110,7 +110,7 @@ public class EarnedAchievementsScreen : MonoBehaviour
 		if(selectedTier == 3)
 			return Tier3Gallery;
 
-		// selectedTier is only ever 1 to 3, so null is not reached by the shown code.
+		// selectedTier is only ever 1 to 3, so null is not reached.
 		return null;
 	}
 

@@ -7,6 +7,6 @@ public class IOSTest : MonoBehaviour {
 		newEuler.x = -Input.acceleration.y;
 		newEuler.z = Input.acceleration.x;
 		
-		transform.Rotate(new Vector3(newEuler.x, newEuler.y, newEuler.z) * 2);
+		transform.Rotate(newEuler * 2);
 	}
 }

@@ -352,7 +352,7 @@ public class MelonRacer : Damageable, IComparable
 
 		Motor.movement.maxForwardSpeed = stats.CalculateSpeed() + randomVelocity;
 		Motor.movement.maxGroundAcceleration = stats.CalculateAcceleration();
-		MaxTurn = (float)stats.CalculateTurn();
+		MaxTurn = stats.CalculateTurn();
 
 		//the pole character stats can be altered by powerups
 		//we need to store the max speed and accleration for later use when we are applying/expiring the powerup and altering the stats

@@ -282,8 +282,7 @@ public static class Statistics
         // "BestLapCastle". Enum.Parse throws ArgumentException if no StatType has that name.
         string level = Enum.GetName(typeof(Globals.Level), Globals.CurrentLevel);
         string type = Enum.GetName(typeof(LevelStatType), levelType);
-        StatType statType = (StatType)Enum.Parse(typeof(StatType), (type + level));
-        return statType;
+        return (StatType)Enum.Parse(typeof(StatType), type + level);
     }
 
     /// <summary>
