@@ -63,7 +63,8 @@ public static partial class Scenes {
 			? new[] { PoolType.Powerup_Boost, PoolType.Powerup_Shield, PoolType.Powerup_TNT }
 			: Enumerable.Range(0, 8).Select(i => (PoolType)i).ToArray();
 
-		Box(Obj("Ground", null, new Vector3(0, -0.5f, 0), Layers.TRACK), new Vector3(400, 1, 400), false);
+		// Deep as a terrain, so a racer pushed into it comes out on top.
+		Box(Obj("Ground", null, new Vector3(0, -50f, 0), Layers.TRACK), new Vector3(400, 100, 400), false);
 		GameObject waypoints = Obj("Waypoints");
 		for (int i = 0; i < WaypointCount; i++) {
 			GameObject go = OnTrack("Waypoint" + i, i, 0f, 1f, 0, waypoints);

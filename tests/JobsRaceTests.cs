@@ -228,6 +228,24 @@ public class JobsRaceTests : GameTest {
 		});
 	}
 
+	[Fact]
+	public void ARacerRespawnedOnTheDroppedBridgeBesideAnotherStaysOnTheTrackAndDrivesOn() {
+		RaceManager race = Race("Castle");
+		MelonRacer player = race.PlayerRacer, bot = race.Racers.First(r => r != player);
+		GameObject.Find("DrawBridge").SendMessage("DropBridge");
+		EngineHost.Advance(1.5f);
+		// Crashed on the bridge while its parts are down, where another racer has just respawned.
+		Waypoint bridge = GameObject.Find("Waypoints/Waypoint6").GetComponent<Waypoint>();
+		player.LastWaypoint = bridge;
+		player.NextWaypoint = bridge.NextWaypoint;
+		bot.transform.position = bridge.GetRespawnPoint() + new Vector3(-0.2f, 0.2f, -0.2f);
+		player.Respawn();
+		EngineHost.Advance(1f);
+		Vector3 moved = player.transform.position - bridge.GetRespawnPoint();
+		Assert.InRange(player.transform.position.y, 0f, 2f);
+		Assert.InRange(new Vector3(moved.x, 0f, moved.z).magnitude, 3f, float.MaxValue);
+	}
+
 	/// <summary>Puts the racer where the thing is, as driving into it would, for one frame.</summary>
 	static void Touch(MelonRacer racer, Component thing) {
 		racer.transform.position = thing.transform.position;
